@@ -49,7 +49,7 @@ namespace CustomAForge
             while ((int)ptr != Stop)
             {
                 // When col reaches Width the walk wraps to column 0 of the next row. That pixel is
-                // written in the same step, so col is not advanced for it.
+                // written in the same step, and col then moves on to 1.
                 if (col < bmp.Width)
                 {
                     Arr[col, row, 0] = *ptr;
@@ -64,6 +64,7 @@ namespace CustomAForge
                     Arr[col, row, 0] = *ptr;
                     Arr[col, row, 1] = *(ptr + 1);
                     Arr[col, row, 2] = *(ptr + 2);
+                    col++;
                 }
                 ptr = ptr + 3;
             }
@@ -81,7 +82,7 @@ namespace CustomAForge
 
         public unsafe byte[,,] bitmap_to_array(Bitmap bmp, int array_dimensions)
         {
-            // Only the first dimension's size changes. The loop always writes planes 0 to 2, so
+            // Only the third dimension's size changes. The loop always writes planes 0 to 2, so
             // array_dimensions must be at least 3.
             byte[,,] Arr = new byte[bmp.Width, bmp.Height, array_dimensions];
             BitmapData bmd = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
@@ -105,6 +106,7 @@ namespace CustomAForge
                     Arr[col, row, 0] = *ptr;
                     Arr[col, row, 1] = *(ptr + 1);
                     Arr[col, row, 2] = *(ptr + 2);
+                    col++;
                 }
                 ptr = ptr + 3;
             }
@@ -143,7 +145,7 @@ namespace CustomAForge
                     row++;
 
                     Arr[col, row, 0] = *ptr;
-
+                    col++;
                 }
                 ptr = ptr + 3;
             }
@@ -188,6 +190,7 @@ namespace CustomAForge
                     *ptr = array[col, row, 0];
                     *(ptr + 1) = array[col, row, 1];
                     *(ptr + 2) = array[col, row, 2];
+                    col++;
                 }
                 ptr = ptr + 3;
             }
@@ -246,8 +249,8 @@ namespace CustomAForge
 
             var gray1 = cc.Apply(CV.Apply(bmp));
             var rgb = ccl.Apply(tpv.Apply(gray1));
-            // The blob counter runs on the single-channel image before thresholding.
-            BlobCounter blob_counter = new BlobCounter(gray1);
+            // The blob counter runs on the thresholded single-channel image.
+            BlobCounter blob_counter = new BlobCounter(tpv.Apply(gray1));
             Rectangle[] rects = blob_counter.GetObjectRectangles();
             // The result always has 100 slots. Unmatched slots stay Rectangle.Empty, and a 101st
             // matching rectangle throws IndexOutOfRangeException.
@@ -266,9 +269,8 @@ namespace CustomAForge
                 }
 
             }
-            // Set to the array length, so after this call it is always 100, not the number of
-            // rectangles kept.
-            blobc = right_reacts.Length;
+            // The number of rectangles kept.
+            blobc = ri;
             return right_reacts;
 
         }
@@ -334,8 +336,12 @@ namespace CustomAForge
 
         private int color_table_contains(byte B, byte G, byte R)
         {
+            // The row that holds the colour, or blob, the next free row, when none does.
             int pos = 0;
-
+            while (pos < blob && !(color_table[pos, 0] == B && color_table[pos, 1] == G && color_table[pos, 2] == R))
+            {
+                pos++;
+            }
             return pos;
 
         }
@@ -349,24 +355,51 @@ namespace CustomAForge
 
         public Rectangle[] big_reacts(Bitmap bmp)
         {
-            // Neither blobs nor the per-pixel loops contribute to the result. The method always
-            // returns two empty rectangles.
             Rectangle[] blobs = new Rectangle[200];
             Bitmap bmp4 = CCL(bmp);
             // Overwrites the 480x320 buffer set up in the field initializer with an array sized to
             // the labeled bitmap.
             ccl_pixels = bitmap_to_array(bmp4);
+            blob = 0;
             for (int j = 1; j <= bmp4.Height; j++)
             {
                 for (int i = 1; i <= bmp4.Width; i++)
                 {
-
-
-
+                    // Each labelled colour gets a row of color_table and grows its rectangle in
+                    // blobs to take in every pixel of that colour.
+                    byte B = ccl_pixels[i - 1, j - 1, 0], G = ccl_pixels[i - 1, j - 1, 1], R = ccl_pixels[i - 1, j - 1, 2];
+                    if (B != 0 || G != 0 || R != 0)
+                    {
+                        int pos = color_table_contains(B, G, R);
+                        Rectangle pixel = new Rectangle(i - 1, j - 1, 1, 1);
+                        if (pos == blob)
+                        {
+                            color_table[pos, 0] = B;
+                            color_table[pos, 1] = G;
+                            color_table[pos, 2] = R;
+                            blobs[pos] = pixel;
+                            blob++;
+                        }
+                        blobs[pos] = Rectangle.Union(blobs[pos], pixel);
+                    }
                 }
 
             }
+            // The two blobs with the largest area, the larger first.
             Rectangle[] bigBlobs = new Rectangle[2];
+            for (int k = 0; k < blob; k++)
+            {
+                int area = blobs[k].Width * blobs[k].Height;
+                if (area > bigBlobs[0].Width * bigBlobs[0].Height)
+                {
+                    bigBlobs[1] = bigBlobs[0];
+                    bigBlobs[0] = blobs[k];
+                }
+                else if (area > bigBlobs[1].Width * bigBlobs[1].Height)
+                {
+                    bigBlobs[1] = blobs[k];
+                }
+            }
             return bigBlobs;
 
         }
@@ -723,8 +756,9 @@ namespace CustomAForge
             while ((int)ptr != Stop)
             {
                 // A black pixel is copied over the next three pixels and the scan jumps past them.
-                // This stretches each dark run up to three pixels to the right.
-                if (*ptr == 0)
+                // This stretches each dark run up to three pixels to the right. A black pixel with
+                // fewer than three pixels after it in the bitmap is left as it is.
+                if (*ptr == 0 && Stop - (int)ptr >= 12)
                 {
                     *(ptr + 3) = *ptr;
                     *(ptr + 4) = *(ptr + 1);
