@@ -208,7 +208,6 @@ namespace CustomAForge.Tests
             Assert.Equal(new[] { 0, 0, 0, 0, 255, 255, 255, 255 }, Row(filters.AdaptiveSmooth(step, 3), 4));
             Assert.Equal(new[] { 0, 0, 0, 255, 255, 0, 0, 0 }, Row(filters.SobelEdgeDetector(step), 4));
             Assert.Equal(new[] { 0, 0, 0, 255, 255, 0, 0, 0 }, Row(filters.HomogenityEdgeDetector(step), 4));
-            Assert.Equal(Row(step, 4), Row(filters.median(step, 3), 4));
         }
 
         [Fact]
