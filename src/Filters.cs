@@ -252,9 +252,9 @@ namespace CustomAForge
             // The blob counter runs on the thresholded single-channel image.
             BlobCounter blob_counter = new BlobCounter(tpv.Apply(gray1));
             Rectangle[] rects = blob_counter.GetObjectRectangles();
-            // The result always has 100 slots. Unmatched slots stay Rectangle.Empty, and a 101st
-            // matching rectangle throws IndexOutOfRangeException.
-            Rectangle[] right_reacts = new Rectangle[100];
+            // The result has 100 slots, or one per blob when there are more. Unmatched slots stay
+            // Rectangle.Empty.
+            Rectangle[] right_reacts = new Rectangle[Math.Max(100, rects.Length)];
             int ri = 0;
 
             for (int i = 0; i < rects.Length; i++)
@@ -306,7 +306,7 @@ namespace CustomAForge
             BlobCounter blob_counter = new BlobCounter(gray1);
             Blob[] blobs = blob_counter.GetObjects(gray1);
             Rectangle[] rects = blob_counter.GetObjectRectangles();
-            // Sized to the exact blob count, unlike the fixed 400 and 100 slot arrays below.
+            // Sized to the exact blob count, unlike the slot arrays below, of 400 and at least 100.
             Bitmap[] blob_extract = new Bitmap[blob_counter.ObjectsCount];
             Bitmap[] right_extract = new Bitmap[400];
             for (int i = 0; i < blob_counter.ObjectsCount; i++)
@@ -314,7 +314,7 @@ namespace CustomAForge
                 blob_extract[i] = blobs[i].Image;
 
             }
-            Rectangle[] right_reacts = new Rectangle[100];
+            Rectangle[] right_reacts = new Rectangle[Math.Max(100, rects.Length)];
             int ri = 0;
 
             for (int i = 0; i < rects.Length; i++)
@@ -357,6 +357,9 @@ namespace CustomAForge
         {
             Rectangle[] blobs = new Rectangle[200];
             Bitmap bmp4 = CCL(bmp);
+            // CCL leaves the blob count in blobc, so both tables get a row for every blob.
+            blobs = new Rectangle[Math.Max(200, blobc)];
+            color_table = new int[blobs.Length, 5];
             // Overwrites the 480x320 buffer set up in the field initializer with an array sized to
             // the labeled bitmap.
             ccl_pixels = bitmap_to_array(bmp4);
@@ -674,7 +677,7 @@ namespace CustomAForge
             // Thresholding is done once, before the passes; each later pass reads the bitmap
             // rebuilt from the previous pass.
             Bitmap bmp3 = thresh_hold(bmp2, 128);
-            byte[,,] array = new byte[bmp2.Width, bmp2.Height, 2];
+            byte[,,] array = bitmap_to_array(bmp3);
             while (level > 0)
             {
                 array = bitmap_to_array(bmp3);
@@ -732,8 +735,7 @@ namespace CustomAForge
                 bmp3 = array_to_bitmap(array);
                 level--;
             }
-            // level must be at least 1. At zero or below, the loop body never runs and array keeps
-            // its two-plane allocation, which array_to_bitmap cannot read.
+            // At level zero or below the loop body never runs, and the thresholded image comes back.
             return array_to_bitmap(array);
         }
 
@@ -833,7 +835,8 @@ namespace CustomAForge
                 x = (int)((double)(p1.X - p2.X) / (p1.Y - p2.Y) * (y - p2.Y)) + p2.X;
                 for (int i = y; i <= p2.Y; i++)
                 {
-                    x = (int)((double)(p1.X - p2.X) / (p1.Y - p2.Y) * (i - p2.Y)) + p2.X;
+                    // Equal endpoints plot the one pixel.
+                    x = p1.Y == p2.Y ? p2.X : (int)((double)(p1.X - p2.X) / (p1.Y - p2.Y) * (i - p2.Y)) + p2.X;
                     array[x, i, 0] = 255;
                     array[x, i, 1] = 255;
                     array[x, i, 2] = 255;

@@ -26,6 +26,14 @@ namespace CustomAForge.Tests
             return bmp;
         }
 
+        /// <summary>
+        /// n by n squares of 5x5 at a pitch of 8, more blobs than the fixed slot arrays hold.
+        /// </summary>
+        private static Bitmap Grid(int n, Color ground, Color mark)
+        {
+            return Draw(8 * n, 8 * n, ground, mark, Enumerable.Range(0, n * n).Select(k => new Rectangle(k % n * 8 + 1, k / n * 8 + 1, 5, 5)).ToArray());
+        }
+
         private static Bitmap Plain(int r, int g, int b)
         {
             return Draw(4, 1, Color.FromArgb(r, g, b), Color.Black);
@@ -166,6 +174,9 @@ namespace CustomAForge.Tests
             filters.thresh_point = 210;
             Assert.All(filters.blobReacts(bmp), r => Assert.Equal(Rectangle.Empty, r));
             Assert.Equal(0, filters.blobCount);
+            filters.thresh_point = 120;
+            Assert.Equal(new Rectangle(89, 89, 5, 5), filters.blobReacts(Grid(12, Color.Black, Color.White))[143]);
+            Assert.Equal(144, filters.blobCount);
         }
 
         [Fact]
@@ -175,6 +186,7 @@ namespace CustomAForge.Tests
             Assert.Equal(new[] { new Size(6, 4), new Size(3, 3) }, blobs.Select(b => b.Size));
             Assert.Equal(255, blobs[0].GetPixel(0, 0).R);
             Assert.Equal(2, filters.blobCount);
+            Assert.Equal(144, filters.blobExtractor(Grid(12, Color.White, Color.Black)).Length);
         }
 
         [Fact]
@@ -198,6 +210,7 @@ namespace CustomAForge.Tests
             Rectangle small = new Rectangle(2, 2, 6, 6), large = new Rectangle(12, 2, 14, 14), middle = new Rectangle(30, 4, 10, 10);
             Assert.Equal(new[] { large, middle }, filters.big_reacts(Draw(44, 20, Color.White, Color.Black, small, large, middle)));
             Assert.Equal(new[] { small, Rectangle.Empty }, filters.big_reacts(Draw(44, 20, Color.White, Color.Black, small)));
+            Assert.Equal(new Rectangle(1, 1, 5, 5), filters.big_reacts(Grid(16, Color.White, Color.Black))[0]);
         }
 
         [Fact]
