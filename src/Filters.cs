@@ -355,10 +355,9 @@ namespace CustomAForge
 
         public Rectangle[] big_reacts(Bitmap bmp)
         {
-            Rectangle[] blobs = new Rectangle[200];
             Bitmap bmp4 = CCL(bmp);
             // CCL leaves the blob count in blobc, so both tables get a row for every blob.
-            blobs = new Rectangle[Math.Max(200, blobc)];
+            Rectangle[] blobs = new Rectangle[Math.Max(200, blobc)];
             color_table = new int[blobs.Length, 5];
             // Overwrites the 480x320 buffer set up in the field initializer with an array sized to
             // the labeled bitmap.
