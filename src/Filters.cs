@@ -238,17 +238,12 @@ namespace CustomAForge
 
         public System.Drawing.Rectangle[] blobReacts(Bitmap bmp)
         {
-            // Only the contrast, channel and threshold filters feed the blob counter. ccl, iv, de
-            // and the labeled bitmap rgb are not used in the result.
-            var ccl = new ConnectedComponentsLabeling();
+            // Only the contrast, channel and threshold filters feed the blob counter.
             var CV = new AForge.Imaging.Filters.ContrastCorrection(contrast_value);
-            var iv = new AForge.Imaging.Filters.Invert();
             var cc = new ExtractChannel(0);
-            var de = new DifferenceEdgeDetector();
             var tpv = new Threshold(thresh_point);
 
             var gray1 = cc.Apply(CV.Apply(bmp));
-            var rgb = ccl.Apply(tpv.Apply(gray1));
             // The blob counter runs on the thresholded single-channel image.
             BlobCounter blob_counter = new BlobCounter(tpv.Apply(gray1));
             Rectangle[] rects = blob_counter.GetObjectRectangles();
@@ -296,35 +291,18 @@ namespace CustomAForge
         }
 
         /// <summary>
-        /// Returns one image per blob found in the flattened picture, with no size filtering. The
-        /// filtered rectangles built below are not part of the result.
+        /// Returns one image per blob found in the flattened picture, with no size filtering.
         /// </summary>
         public Bitmap[] blobExtractor(Bitmap bmp)
         {
-            var ccl = new ConnectedComponentsLabeling();
             Bitmap gray1 = flatten(bmp);
             BlobCounter blob_counter = new BlobCounter(gray1);
             Blob[] blobs = blob_counter.GetObjects(gray1);
-            Rectangle[] rects = blob_counter.GetObjectRectangles();
-            // Sized to the exact blob count, unlike the slot arrays below, of 400 and at least 100.
+            // Sized to the exact blob count.
             Bitmap[] blob_extract = new Bitmap[blob_counter.ObjectsCount];
-            Bitmap[] right_extract = new Bitmap[400];
             for (int i = 0; i < blob_counter.ObjectsCount; i++)
             {
                 blob_extract[i] = blobs[i].Image;
-
-            }
-            Rectangle[] right_reacts = new Rectangle[Math.Max(100, rects.Length)];
-            int ri = 0;
-
-            for (int i = 0; i < rects.Length; i++)
-            {
-                if (rects[i].Width >= 5 && rects[i].Width <= 300 && rects[i].Height >= 5 && rects[i].Height <= 300)
-                {
-
-                    right_reacts[ri] = rects[i];
-                    ri++;
-                }
 
             }
             // Counts all blobs, not only those that pass the size filter.
@@ -463,18 +441,8 @@ namespace CustomAForge
             Bitmap bmp2 = flatten(bmp);
             Bitmap bmp4 = ccl.Apply(bmp2);
             BlobCounter blob_counter = new BlobCounter(bmp2);
-            Blob[] blobs = blob_counter.GetObjects(bmp2);
-            Bitmap[] blob_extract = new Bitmap[blob_counter.ObjectsCount];
-            Rectangle[] blobReacts = new Rectangle[blob_counter.ObjectsCount];
-            for (int i = 0; i < blob_counter.ObjectsCount; i++)
-            {
-                blob_extract[i] = blobs[i].Image;
-
-            }
-            // Only blobc leaves this method besides the labeled bitmap; blob_extract and
-            // blobReacts are local.
+            // Only blobc leaves this method besides the labeled bitmap.
             blobc = blob_counter.ObjectsCount;
-            blobReacts = blob_counter.GetObjectRectangles();
 
 
             return bmp4;

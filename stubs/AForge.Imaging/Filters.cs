@@ -255,11 +255,4 @@ namespace AForge.Imaging.Filters
             return result;
         }
     }
-
-    /// <summary>
-    /// blobReacts constructs it and never applies it.
-    /// </summary>
-    public class DifferenceEdgeDetector
-    {
-    }
 }
