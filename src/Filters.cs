@@ -236,7 +236,7 @@ namespace CustomAForge
         /// <param name="bmp"></param>
         /// <returns></returns>
 
-        public System.Drawing.Rectangle[] blobReacts(Bitmap bmp)
+        public Rectangle[] blobReacts(Bitmap bmp)
         {
             // Only the contrast, channel and threshold filters feed the blob counter.
             var CV = new AForge.Imaging.Filters.ContrastCorrection(contrast_value);
@@ -591,12 +591,11 @@ namespace CustomAForge
 
         public Bitmap remove_dots(Bitmap bmp2)
         {
-            byte[,,] array = new byte[bmp2.Width, bmp2.Height, 2];
             // thresh_hold binarizes the caller's bitmap in place, so bmp2 is black and white after
             // this call. All three planes are then equal, so testing plane 0 stands for the whole
             // pixel.
             Bitmap bmp3 = thresh_hold(bmp2, 128);
-            array = bitmap_to_array(bmp3);
+            byte[,,] array = bitmap_to_array(bmp3);
 
             // The outer one-pixel border is skipped so every neighbour index stays in range.
             // Border pixels keep their thresholded value.
@@ -778,7 +777,6 @@ namespace CustomAForge
                 // Walks along x because the line spans more columns than rows, so each step moves
                 // y by at most one pixel. The cast truncates toward zero. From (0,0) to (10,5) at
                 // x=3, y = (int)(0.5 x -7) + 5 = -3 + 5 = 2.
-                y = (int)((double)(p1.Y - p2.Y) / (p1.X - p2.X) * (x - p2.X)) + p2.Y;
                 for (int i = x; i <= p2.X;i++)
                 {
                     y = (int)((double)(p1.Y - p2.Y) / (p1.X - p2.X) * (i - p2.X)) + p2.Y;
@@ -799,7 +797,6 @@ namespace CustomAForge
                     p2 = a;
                 }
                 y = p1.Y;
-                x = (int)((double)(p1.X - p2.X) / (p1.Y - p2.Y) * (y - p2.Y)) + p2.X;
                 for (int i = y; i <= p2.Y; i++)
                 {
                     // Equal endpoints plot the one pixel.
@@ -830,7 +827,7 @@ namespace CustomAForge
             while ((int)ptr != Stop)
             {
 
-                double A = (double)(*ptr);
+                double A = *ptr;
                 // Stretches each channel around the midpoint 0.5. With cont = 2, 100 becomes 72.5
                 // and 200 becomes about 272, which is clamped to 255.
                 A = (((A / 255) - 0.5) * (cont) + 0.5) * 255;
@@ -841,14 +838,14 @@ namespace CustomAForge
                     if (A < 0) A = 0;
                 *ptr = Convert.ToByte(A);
 
-                A = (double)(*(ptr + 1));
+                A = *(ptr + 1);
                 A = (((A / 255) - 0.5) * (cont) + 0.5) * 255;
                 if (A > 255) A = 255;
                 else
                     if (A < 0) A = 0;
                 *(ptr + 1) = Convert.ToByte(A);
 
-                A = (double)(*(ptr + 2));
+                A = *(ptr + 2);
                 A = (((A / 255) - 0.5) * (cont) + 0.5) * 255;
                 if (A > 255) A = 255;
                 else
