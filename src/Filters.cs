@@ -305,7 +305,7 @@ namespace CustomAForge
                 blob_extract[i] = blobs[i].Image;
 
             }
-            // Counts all blobs, not only those that pass the size filter.
+            // Counts all blobs, unlike blobReacts, which counts those that pass its size filter.
             blobc = blob_counter.ObjectsCount;
             return blob_extract;
 

@@ -27,7 +27,7 @@ namespace CustomAForge.Tests
         }
 
         /// <summary>
-        /// n by n squares of 5x5 at a pitch of 8, more blobs than the fixed slot arrays hold.
+        /// n by n squares of 5x5 at a pitch of 8, more blobs than the 100 and 200 slots that the results start with.
         /// </summary>
         private static Bitmap Grid(int n, Color ground, Color mark)
         {
